@@ -9,6 +9,7 @@ namespace DraleRen {
             this.ShowInTaskbar = false;
             this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
             this.Load += new System.EventHandler(this.FrmSplash_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmSplash_FormClosing);
             this.ResumeLayout(false);
         }
 

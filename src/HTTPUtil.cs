@@ -294,7 +294,7 @@ namespace DraleRen
             string message = "";
             Dictionary<string, string> param = new Dictionary<string, string>();
 
-            if (type == UploadType.Tags)
+            if (type == UploadType.TagList)
             {
                 message = BuildTagList((List<int>)itemToSend);
                 param.Add("tags", message);
