@@ -76,7 +76,9 @@ namespace DraleRen
             if (checkRegCode)
                 ElementsToLoadCounter++;
             InitWorkers();
-            StartWorkers();
+            // A missing essential file has already been reported and the form is closing.
+            if (this.DialogResult != DialogResult.Abort)
+                StartWorkers();
         }
 
         // don't allow the form to close itself

@@ -34,7 +34,7 @@ namespace DraleRen
             {
                 return "Error Creating Request";
             }
-            HttpWebResponse response;
+            HttpWebResponse response = null;
 
             try
             {
@@ -56,6 +56,7 @@ namespace DraleRen
             }
             catch
             {
+                if (response != null) response.Close();
                 return "Error Receiving Response from server .Please try again";
             }
         }
@@ -81,7 +82,8 @@ namespace DraleRen
             catch { return -2; }
 
             //then get the response and start reading the data
-            HttpWebResponse response;
+            HttpWebResponse response = null;
+            FileStream unGzippedStream = null;
             try
             {
                 response = (HttpWebResponse)request.GetResponse();
@@ -90,7 +92,7 @@ namespace DraleRen
                 byte[] buffer = new byte[BUFFER_SIZE];
                 
                 //create the temp output file
-                FileStream unGzippedStream = new FileStream(deleteList,
+                unGzippedStream = new FileStream(deleteList,
                     System.IO.FileMode.Create);
 
                 //loop through the stream and write it out
@@ -106,7 +108,7 @@ namespace DraleRen
                     //make sure we are not supposed to abort
                     if (thread != null)
                     {
-                        thread.ReportProgress(totalRead * 100 / bytesToRecv);
+                        thread.ReportProgress(bytesToRecv == 0 ? 100 : totalRead * 100 / bytesToRecv);
                         if (thread.CancellationPending)
                         {
                             unGzippedStream.Close();
@@ -125,6 +127,8 @@ namespace DraleRen
             }
             catch
             {
+                if (unGzippedStream != null) unGzippedStream.Close();
+                if (response != null) response.Close();
                 return -3;
             }
 
@@ -200,9 +204,10 @@ namespace DraleRen
             string fileName = updateList;
             if (!File.Exists(fileName)) return -1;
 
+            StreamReader reader = null;
             try
             {
-                StreamReader reader = new StreamReader(fileName);
+                reader = new StreamReader(fileName);
 
                 while (!reader.EndOfStream)
                 {
@@ -214,7 +219,11 @@ namespace DraleRen
                 }
                 reader.Close();
             }
-            catch { return -2; }
+            catch
+            {
+                if (reader != null) reader.Close();
+                return -2;
+            }
 
             return 0;
         }

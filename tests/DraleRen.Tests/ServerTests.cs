@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -49,6 +50,9 @@ namespace DraleRen.Tests
             Assert.Equal(new[] { "One", "Two" }, Names());
             Assert.Equal(0, HttpUtil.GetFileChannelUpdates(true, null));
             Assert.Equal(new[] { "Two" }, Names());
+
+            Write("deleted.list", "");
+            Assert.Equal(0, HttpUtil.GetFileChannelUpdates(true, new BackgroundWorker { WorkerReportsProgress = true }));
         }
 
         [Fact]
