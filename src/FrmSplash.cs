@@ -24,7 +24,7 @@ namespace DraleRen
         /// Pending tasks: one per file, plus one when the registration check runs. Each completion
         /// decrements it, and at zero the form closes with OK.
         /// </summary>
-        private int ElementsToLoadCounter = 3;
+        private int ElementsToLoadCounter = ElementsToLoad;
         private bool checkRegCode = false;
 
         private List<XMLChannel> channelList = new List<XMLChannel>();
@@ -177,7 +177,7 @@ namespace DraleRen
             
             // Null comes only from ReadXMLFile when an essential file fails, since optional files
             // yield an empty list instead.
-            if ((List<XMLChannel>)result[1] == null) //file not parsed correctly
+            if (result[1] == null) //file not parsed correctly
             {
                 MessageBox.Show(fileListLoadError, messageCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.DialogResult = DialogResult.Abort;
@@ -212,7 +212,6 @@ namespace DraleRen
             XMLParse myXMLParser;
             string filename = (string)args[0];
             bool isEssential = (bool)args[1];
-            List<XMLChannel> list = (List<XMLChannel>)args[2];
             if (File.Exists(filename) == false)
             {
                 if (isEssential)
@@ -255,8 +254,7 @@ namespace DraleRen
                 return (isEssential == true) ? null : new List<XMLChannel>();
             }
 
-            list = myXMLParser.ChannelList;
-            return list;            
+            return myXMLParser.ChannelList;
         }
     }
 }
