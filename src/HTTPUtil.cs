@@ -43,7 +43,7 @@ namespace DraleRen
                 //get the response stream for reading
                 Stream stream = response.GetResponseStream();
                 byte[] buffer = new byte[256];
-                stream.Read(buffer, 0, 256);
+                stream.Read(buffer, 0, buffer.Length);
                 stream.Close();
 
                 string result = Encoding.ASCII.GetString(buffer);
@@ -61,14 +61,14 @@ namespace DraleRen
             }
         }
 
-        public static int GetFileChannelUpdates(bool getDeleteList, BackgroundWorker thread)
+        public static int GetFileChannelUpdates(bool getDeleteList, BackgroundWorker worker)
         {
             WebRequest request;
             const int BUFFER_SIZE = 16384;
             int bytesToRecv;
 
             //set the reading location
-            String deleteList = Program.ApplicationPath 
+            String tempList = Program.ApplicationPath 
                 + "\\temp.list";
 
             //create teh request
@@ -83,7 +83,7 @@ namespace DraleRen
 
             //then get the response and start reading the data
             HttpWebResponse response = null;
-            FileStream unGzippedStream = null;
+            FileStream tempFileStream = null;
             try
             {
                 response = (HttpWebResponse)request.GetResponse();
@@ -92,7 +92,7 @@ namespace DraleRen
                 byte[] buffer = new byte[BUFFER_SIZE];
                 
                 //create the temp output file
-                unGzippedStream = new FileStream(deleteList,
+                tempFileStream = new FileStream(tempList,
                     System.IO.FileMode.Create);
 
                 //loop through the stream and write it out
@@ -102,18 +102,18 @@ namespace DraleRen
                 while (bytesRead > 0)
                 {
                     bytesRead = stream.Read(buffer, 0, BUFFER_SIZE);
-                    unGzippedStream.Write(buffer, 0, bytesRead);
+                    tempFileStream.Write(buffer, 0, bytesRead);
                     totalRead += bytesRead;
 
                     //make sure we are not supposed to abort
-                    if (thread != null)
+                    if (worker != null)
                     {
-                        thread.ReportProgress(bytesToRecv == 0 ? 100 : totalRead * 100 / bytesToRecv);
-                        if (thread.CancellationPending)
+                        worker.ReportProgress(bytesToRecv == 0 ? 100 : totalRead * 100 / bytesToRecv);
+                        if (worker.CancellationPending)
                         {
-                            unGzippedStream.Close();
+                            tempFileStream.Close();
                             stream.Close();
-                            File.Delete(deleteList);
+                            File.Delete(tempList);
                             return -4;
                         }
                     }
@@ -121,13 +121,13 @@ namespace DraleRen
                     Thread.Sleep(10); //let it play catch up
                 }
 
-                unGzippedStream.Close();
+                tempFileStream.Close();
                 stream.Close();
                 response.Close();
             }
             catch
             {
-                if (unGzippedStream != null) unGzippedStream.Close();
+                if (tempFileStream != null) tempFileStream.Close();
                 if (response != null) response.Close();
                 return -3;
             }
@@ -137,10 +137,10 @@ namespace DraleRen
             try
             {
                 if (getDeleteList)
-                    result = GetDeleteChannelList(deleteList);
+                    result = GetDeleteChannelList(tempList);
                 else 
-                    result = GetUpdateChannelList(deleteList);
-                File.Delete(deleteList);
+                    result = GetUpdateChannelList(tempList);
+                File.Delete(tempList);
                 if (result != 0) throw new Exception();
             }
             catch
@@ -161,8 +161,7 @@ namespace DraleRen
         /// <returns></returns>
         public static int GetDeleteChannelList(string deleteList)
         {
-            string fileName = deleteList;
-            if (!File.Exists(fileName)) return -1;
+            if (!File.Exists(deleteList)) return -1;
 
             List<string> changeList = new List<string>();
             try
@@ -201,13 +200,12 @@ namespace DraleRen
 
         private static int GetUpdateChannelList(string updateList)
         {
-            string fileName = updateList;
-            if (!File.Exists(fileName)) return -1;
+            if (!File.Exists(updateList)) return -1;
 
             StreamReader reader = null;
             try
             {
-                reader = new StreamReader(fileName);
+                reader = new StreamReader(updateList);
 
                 while (!reader.EndOfStream)
                 {
